@@ -14,8 +14,7 @@ namespace PribeRia.Pelvevel.Saml
         /// <param name="certificate"></param>
         public void LoadCertificate(string certificate)
         {
-            cert = new X509Certificate2();
-            cert.Import(StringToByteArray(certificate));
+            cert = new X509Certificate2(StringToByteArray(certificate));
 
         }
 
@@ -25,8 +24,7 @@ namespace PribeRia.Pelvevel.Saml
         /// <param name="certificate"></param>
         public void LoadCertificate(byte[] certificate)
         {
-            cert = new X509Certificate2();
-            cert.Import(certificate);
+            cert = new X509Certificate2(certificate);
 
         }
 
