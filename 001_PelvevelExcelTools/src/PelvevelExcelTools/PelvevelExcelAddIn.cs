@@ -12,6 +12,16 @@ namespace PelvevelExcelTools
     [System.Security.Permissions.PermissionSet(System.Security.Permissions.SecurityAction.Demand, Name = "FullTrust")]
     public sealed partial class PelvevelExcelAddIn : Microsoft.Office.Tools.AddInBase
     {
+        public const string SYRATEC_PRODUCT_LABEL = "Pelvevel Tools for Excel";
+
+        // The log window, created once and shown again; WriteLog shows it when ShowLog is set.
+        public Forms.ActionForm actionForm;
+        public bool ShowLog;
+
+        // The password of this session when it is not saved in the settings.
+        public string TempPWD;
+        public PribeRia.Pelvevel.PelvevelConnection LocalPelvevelConnection;
+
         private void PelvevelExcelAddIn_Startup(object sender, EventArgs e)
         {
             System.Net.ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(

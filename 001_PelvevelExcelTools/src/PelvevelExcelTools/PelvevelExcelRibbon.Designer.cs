@@ -310,6 +310,19 @@ namespace PelvevelExcelTools
         #endregion
 
         internal Microsoft.Office.Tools.Ribbon.RibbonTab tab1;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton Settings;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton Connect;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton Disconnect;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton ShowLogButton;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton DownloadOptions;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton Download;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton UploadOptions;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton Upload;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton Headers;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton TemplateLinking;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton BuyButton;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton RegisterButton;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton AboutButton;
         internal Microsoft.Office.Tools.Ribbon.RibbonTab PelvevelImportToolsTab;
         internal Microsoft.Office.Tools.Ribbon.RibbonGroup MainRibbonGroup;
         internal Microsoft.Office.Tools.Ribbon.RibbonDropDown TemplateSelect;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 namespace Microsoft.Office.Interop.Excel
 {
     [System.Runtime.InteropServices.ComImportAttribute]
-    [System.Runtime.InteropServices.TypeIdentifierAttribute]
     [System.Runtime.InteropServices.InterfaceTypeAttribute(
         System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIDispatch)]
     [System.Runtime.InteropServices.GuidAttribute("0002084D-0000-0000-C000-000000000046")]
@@ -26,7 +25,6 @@ namespace Microsoft.Office.Interop.Excel
     }
 
     [System.Runtime.InteropServices.ComImportAttribute]
-    [System.Runtime.InteropServices.TypeIdentifierAttribute]
     [System.Runtime.InteropServices.InterfaceTypeAttribute(
         System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIDispatch)]
     [System.Runtime.InteropServices.GuidAttribute("00020870-0000-0000-C000-000000000046")]
@@ -62,7 +60,6 @@ namespace Microsoft.Office.Interop.Excel
     }
 
     [System.Runtime.InteropServices.ComImportAttribute]
-    [System.Runtime.InteropServices.TypeIdentifierAttribute]
     [System.Runtime.InteropServices.InterfaceTypeAttribute(
         System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIDispatch)]
     [System.Runtime.InteropServices.GuidAttribute("00020846-0000-0000-C000-000000000046")]
@@ -108,7 +105,7 @@ namespace Microsoft.Office.Interop.Excel
 
         [System.Runtime.CompilerServices.IndexerNameAttribute("_Default")]
         [System.Runtime.InteropServices.DispIdAttribute(0)]
-        object this[
+        dynamic this[
             [System.Runtime.InteropServices.In()]
         [System.Runtime.InteropServices.Optional()]
         [System.Runtime.InteropServices.MarshalAs(
@@ -268,5 +265,9 @@ namespace Microsoft.Office.Interop.Excel
             System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(1390)]
         void ClearComments();
+
+        dynamic Value { get; set; }
+
+        dynamic Offset { get; }
     }
 }

@@ -1,7 +1,6 @@
 namespace Microsoft.Office.Interop.Excel
 {
     [System.Runtime.InteropServices.ComImportAttribute]
-    [System.Runtime.InteropServices.TypeIdentifierAttribute]
     [System.Runtime.InteropServices.GuidAttribute("000208D8-0000-0000-C000-000000000046")]
     public interface _Worksheet
     {
