@@ -144,7 +144,7 @@ namespace PelvevelTests
 
                 OrderedDictionary entities = PelvevelLoader.GetEntities(template, "entity.deleted = 0", null, "2000", connection);
                 PelvevelEntity web = (PelvevelEntity)entities["2000"];
-                Assert.Equal(1, entities.Count);
+                Assert.Single(entities);
                 Assert.Equal(new[] { "web", "prod" }, web.GetAttributeValuesForCode("tags").Select(v => v.Value));
                 Assert.Null(web.GetAttributeValuesForCode("cpu"));
 

@@ -47,7 +47,7 @@ namespace PelvevelExcelTools
                 PelvevelTemplate template = (PelvevelTemplate)Globals.Ribbons.PelvevelExcelRibbon.TemplateSelect.SelectedItem.Tag;
                 var PELVEVEL_URL = Settings.Default.PELVEVEL_URL;
                 Regex rgx = new Regex("[^a-zA-Z0-9]");
-                PELVEVEL_URL = rgx.Replace(PELVEVEL_URL, "_").ToLower();
+                PELVEVEL_URL = rgx.Replace(PELVEVEL_URL, "-").ToLower();
                 var includeColumns = new List<string>();
                 // With no stored filter, or none for this URL and template, includeColumns stays
                 // empty and every attribute gets a column.
@@ -117,7 +117,7 @@ namespace PelvevelExcelTools
                 // Numbering stops at the first row whose B, C and D cells are all empty, and other
                 // columns are not checked. Each row gets its sheet row minus one, so row 2 becomes
                 // 1.
-                while (!string.IsNullOrEmpty(values.Value) || !string.IsNullOrEmpty(statuses.Value) || !string.IsNullOrEmpty(messages.Value))
+                while (!string.IsNullOrEmpty(Convert.ToString(values.Value)) || !string.IsNullOrEmpty(Convert.ToString(statuses.Value)) || !string.IsNullOrEmpty(Convert.ToString(messages.Value)))
                 {
                     rows.Value = rows.Row - 1;
                     values = values.Offset[1, 0];
