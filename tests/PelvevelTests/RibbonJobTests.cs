@@ -366,6 +366,20 @@ namespace PelvevelTests
             }
         }
 
+        private static bool Opened(string handler, Action<string> setUrl)
+        {
+            // the URL setting points at a script that leaves a marker, so the test sees what Process.Start opened
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            System.IO.Directory.CreateDirectory(folder);
+            string script = System.IO.Path.Combine(folder, "open.sh"), marker = System.IO.Path.Combine(folder, "opened");
+            System.IO.File.WriteAllText(script, "#!/bin/sh\ntouch '" + marker + "'\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + script).WaitForExit();
+            setUrl(script);
+            AddIn.Click(AddIn.Ribbon, handler);
+            for (int i = 0; i < 50 && !System.IO.File.Exists(marker); i++) System.Threading.Thread.Sleep(100);
+            return System.IO.File.Exists(marker);
+        }
+
         [Fact]
         public void BuyAndUserGuideOpenTheirUrlSettings()
         {
@@ -373,10 +387,9 @@ namespace PelvevelTests
             {
                 AddIn.Reset(server);
                 Assert.StartsWith("http://127.0.0.1/", Settings.Default.SYRATEC_BUY_URL);
-                Settings.Default.SYRATEC_BUY_URL = "/nonexistent/buy-url";
-                Settings.Default.SYRATEC_ABOUT_URL = "/nonexistent/user-guide";
-                Assert.Contains("buy-url", Assert.ThrowsAny<Exception>(() => AddIn.Click(AddIn.Ribbon, "BuyButton_Click")).Message + Settings.Default.SYRATEC_BUY_URL);
-                Assert.IsType<System.ComponentModel.Win32Exception>(Assert.ThrowsAny<Exception>(() => AddIn.Click(AddIn.Ribbon, "AboutButton_Click")));
+                Assert.StartsWith("http://127.0.0.1/", Settings.Default.SYRATEC_ABOUT_URL);
+                Assert.True(Opened("BuyButton_Click", url => Settings.Default.SYRATEC_BUY_URL = url));
+                Assert.True(Opened("AboutButton_Click", url => Settings.Default.SYRATEC_ABOUT_URL = url));
             }
         }
 
