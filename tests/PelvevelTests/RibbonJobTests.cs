@@ -81,6 +81,13 @@ namespace PelvevelTests
             return form;
         }
 
+        private static void CheckOnly(DownloadOptionsForm form, params string[] codes)
+        {
+            AddIn.Get<CheckBox>(form, "SelectAllWithValues").Checked = false;
+            CheckedListBox attributes = AddIn.Get<CheckedListBox>(form, "AttributeBox");
+            for (int i = 0; i < attributes.Items.Count; i++) attributes.SetItemChecked(i, codes.Contains(((PelvevelAttribute)attributes.Items[i]).Code));
+        }
+
         [Fact]
         public void DownloadOptionsAreSavedPerServerAndTemplate()
         {
@@ -92,9 +99,7 @@ namespace PelvevelTests
                 attribute.SelectedItem = attribute.Items.OfType<PelvevelAttribute>().First(a => a.Code == "os");
                 AddIn.Get<ComboBox>(form, "FilterOperator1").SelectedItem = "LIKE";
                 AddIn.Get<TextBox>(form, "FilterCriteria1").Text = "Lin*";
-                AddIn.Get<CheckBox>(form, "SelectAllWithValues").Checked = false;
-                CheckedListBox attributes = AddIn.Get<CheckedListBox>(form, "AttributeBox");
-                for (int i = 0; i < attributes.Items.Count; i++) attributes.SetItemChecked(i, new[] { "hostname", "tags" }.Contains(((PelvevelAttribute)attributes.Items[i]).Code));
+                CheckOnly(form, "hostname", "tags");
                 AddIn.Get<ComboBox>(form, "IncludeHiddenSelection").SelectedIndex = 1;
                 AddIn.Get<ComboBox>(form, "LimitNumberSelection").SelectedIndex = 2;
                 AddIn.Click(form, "SaveButton_Click");
@@ -190,9 +195,7 @@ namespace PelvevelTests
                 AddIn.Sheet.SetValue(3, 3, "4");
                 AddIn.Sheet.SetValue(4, 4, "b");
                 DownloadOptionsForm form = OpenDownloadOptions();
-                AddIn.Get<CheckBox>(form, "SelectAllWithValues").Checked = false;
-                CheckedListBox attributes = AddIn.Get<CheckedListBox>(form, "AttributeBox");
-                for (int i = 0; i < attributes.Items.Count; i++) attributes.SetItemChecked(i, new[] { "os", "cpu" }.Contains(((PelvevelAttribute)attributes.Items[i]).Code));
+                CheckOnly(form, "os", "cpu");
                 AddIn.Click(form, "SaveButton_Click");
 
                 addIn.DownloadHeaders();
