@@ -25,6 +25,11 @@ namespace PelvevelTests
                 Assert.Equal("tester", connection.Uid);
                 Assert.True(connection.ConnectionIsValid());
 
+                // the clause reaches the server as written: '&' does not end it, '%01' is no byte
+                connection.PelvevelUpdate(EntitySet(null, "hostname", "R&D-1"), "11", true, true, false, false, false, false, false, null);
+                Assert.Equal(new[] { "R&D-1" }, connection.PelvevelSearch("select entity.name from entity where entity.name = 'R&D-1'").Root.Elements("string").Select(s => s.Value));
+                Assert.Equal(new[] { "db01", "old01", "web01" }, connection.PelvevelSearch("select entity.name from entity where $hostname$ LIKE '%01' order by entity.name").Root.Elements("string").Select(s => s.Value));
+
                 XDocument refused = server.Connection(password: "wrong").PelvevelSearch("select template.id from template");
                 Assert.Equal("error", refused.Root.Name.LocalName);
                 Assert.Contains("401", refused.Root.Element("description").Value);

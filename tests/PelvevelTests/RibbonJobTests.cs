@@ -167,6 +167,19 @@ namespace PelvevelTests
                 addIn.DownloadEntities(AddIn.Worker(false), new DoWorkEventArgs(null));
                 Assert.Equal(new object[] { 2001.0, 2002.0, null }, new[] { "B2", "B3", "B4" }.Select(AddIn.Value));
                 Assert.Equal("Bob", AddIn.Sheet.GetValue(2, Enumerable.Range(3, 9).First(c => (string)AddIn.Sheet.GetValue(1, c) == "owner")));
+
+                // '*01' becomes '%01', which must reach the server as written
+                form = OpenDownloadOptions();
+                AddIn.Get<TextBox>(form, "EQLBox").Text = "";
+                ComboBox attribute = AddIn.Get<ComboBox>(form, "FilterSelection1");
+                attribute.SelectedItem = attribute.Items.OfType<PelvevelAttribute>().First(a => a.Code == "hostname");
+                AddIn.Get<ComboBox>(form, "FilterOperator1").SelectedItem = "LIKE";
+                AddIn.Get<TextBox>(form, "FilterCriteria1").Text = "*01";
+                AddIn.Get<ComboBox>(form, "IncludeHiddenSelection").SelectedIndex = 0;
+                AddIn.Get<ComboBox>(form, "LimitFolderSelection").SelectedIndex = 0;
+                AddIn.Click(form, "SaveButton_Click");
+                addIn.DownloadEntities(AddIn.Worker(false), new DoWorkEventArgs(null));
+                Assert.Equal(new object[] { 2000.0, 2002.0, null }, new[] { "B2", "B3", "B4" }.Select(AddIn.Value));
             }
         }
 

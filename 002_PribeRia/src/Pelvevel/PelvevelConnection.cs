@@ -216,7 +216,8 @@ namespace PribeRia.Pelvevel
                 if (debugResponse != null)
                     debugResponse.Write("<pre>EQL: " + EQLClause + "</pre>");
 
-                string URL = BaseUrl + "/search.ws?query=" + EQLClause + "&SyratecRequestNumber=" + _requestNumber++;
+                // PelvevelLoader appends "&attributeCodes=" to the clause: it stays a parameter of its own
+                string URL = BaseUrl + "/search.ws?query=" + HttpUtility.UrlEncode(EQLClause, _urlEncoding).Replace("%26attributeCodes%3d", "&attributeCodes=") + "&SyratecRequestNumber=" + _requestNumber++;
 
                 if(debugResponse != null)
                     debugResponse.Write("<pre>URL: " + URL + "</pre>");
