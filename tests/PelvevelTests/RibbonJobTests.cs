@@ -217,6 +217,12 @@ namespace PelvevelTests
                 Assert.Equal(new object[] { "#Row#", "os", "cpu", null }, new[] { "A1", "B1", "C1", "D1" }.Select(AddIn.Value));
                 Assert.Equal("Name: CPU\nType: integer\nUnique: false", AddIn.Comment("C1"));
                 Assert.Equal(new object[] { 1.0, 2.0, 3.0, null }, new[] { "A2", "A3", "A4", "A5" }.Select(AddIn.Value));
+
+                // a number in A1 is not "#Row#": the headers are written over it
+                AddIn.Sheet.SetValue(1, 1, 42.0);
+                AddIn.Sheet.SetValue(1, 2, null);
+                addIn.DownloadHeaders();
+                Assert.Equal(new object[] { "#Row#", "os", "cpu" }, new[] { "A1", "B1", "C1" }.Select(AddIn.Value));
                 Assert.DoesNotContain("Error", AddIn.Log);
             }
         }

@@ -25,7 +25,7 @@ namespace PelvevelExcelTools
                 //
                 //Create header row
                 //
-                if (currentSheet.Range["A1", System.Type.Missing].Value == "#Row#")
+                if (Convert.ToString(currentSheet.Range["A1", System.Type.Missing].Value) == "#Row#")
                 {
                     currentSheet.Rows[1, System.Type.Missing].Insert();
                     currentSheet.Columns[1, System.Type.Missing].Insert();
