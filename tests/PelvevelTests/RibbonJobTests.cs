@@ -408,10 +408,15 @@ namespace PelvevelTests
             using (TestServer server = new TestServer())
             {
                 AddIn.Reset(server);
+                // no save touches the two URLs, not even the empty values Mono saves for unread settings
+                Settings.Default["SYRATEC_BUY_URL"] = "";
+                Settings.Default["SYRATEC_ABOUT_URL"] = "";
+                Settings.Default.Save();
+                Settings.Default.Reload();
                 Assert.StartsWith("http://127.0.0.1/", Settings.Default.SYRATEC_BUY_URL);
                 Assert.StartsWith("http://127.0.0.1/", Settings.Default.SYRATEC_ABOUT_URL);
-                Assert.True(Opened("BuyButton_Click", url => Settings.Default.SYRATEC_BUY_URL = url));
-                Assert.True(Opened("AboutButton_Click", url => Settings.Default.SYRATEC_ABOUT_URL = url));
+                Assert.True(Opened("BuyButton_Click", url => Settings.Default["SYRATEC_BUY_URL"] = url));
+                Assert.True(Opened("AboutButton_Click", url => Settings.Default["SYRATEC_ABOUT_URL"] = url));
             }
         }
 

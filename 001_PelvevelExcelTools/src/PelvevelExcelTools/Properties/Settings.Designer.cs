@@ -187,27 +187,21 @@ namespace PelvevelExcelTools.Properties {
             }
         }
         
-        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1/pelvevel-excel-tools/user-guide")]
         public string SYRATEC_ABOUT_URL {
             get {
                 return ((string)(this["SYRATEC_ABOUT_URL"]));
             }
-            set {
-                this["SYRATEC_ABOUT_URL"] = value;
-            }
         }
         
-        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1/pelvevel-excel-tools/buy")]
         public string SYRATEC_BUY_URL {
             get {
                 return ((string)(this["SYRATEC_BUY_URL"]));
-            }
-            set {
-                this["SYRATEC_BUY_URL"] = value;
             }
         }
     }
