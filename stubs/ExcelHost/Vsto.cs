@@ -130,6 +130,13 @@ namespace Microsoft.Office.Tools.Ribbon
 
         protected void OnChanged() { Changed?.Invoke(this, EventArgs.Empty); }
 
+        /// <summary>Calls the add-in as the VSTO runtime does: an exception is written to standard error and the host goes on.</summary>
+        protected static void CallAddIn(Action call)
+        {
+            try { call(); }
+            catch (Exception ex) { Console.Error.WriteLine(ex); }
+        }
+
         public string Name { get; set; }
         public object Tag { get; set; }
         public string ScreenTip { get; set; }
@@ -163,7 +170,7 @@ namespace Microsoft.Office.Tools.Ribbon
         /// <summary>A person's click.</summary>
         public void PerformClick()
         {
-            Click?.Invoke(this, new RibbonControlEventArgs { Control = this });
+            CallAddIn(() => Click?.Invoke(this, new RibbonControlEventArgs { Control = this }));
         }
     }
 
@@ -198,7 +205,7 @@ namespace Microsoft.Office.Tools.Ribbon
         public void Choose(RibbonDropDownItem item)
         {
             SelectedItem = item;
-            SelectionChanged?.Invoke(this, new RibbonControlEventArgs { Control = this });
+            CallAddIn(() => SelectionChanged?.Invoke(this, new RibbonControlEventArgs { Control = this }));
         }
     }
 
