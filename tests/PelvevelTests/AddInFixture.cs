@@ -33,7 +33,7 @@ namespace PelvevelTests
             PelvevelExcelTools.Properties.Settings.Default.Reset();
             PelvevelExcelTools.Properties.Settings.Default.PELVEVEL_URL = server.Url();
             PelvevelExcelTools.Properties.Settings.Default.PELVEVEL_UID = "tester";
-            PelvevelExcelTools.Properties.Settings.Default.PELVEVEL_PWD = password;
+            addIn.TempPWD = password;
             host.Application.Workbook.Sheet = new ExcelWorksheet();
             Ribbon.TemplateSelect.Items.Clear();
             Ribbon.FolderSelect.Items.Clear();

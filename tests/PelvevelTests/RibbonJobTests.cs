@@ -49,10 +49,22 @@ namespace PelvevelTests
                 again.Show();
                 Assert.Equal("someone", AddIn.Get<TextBox>(again, "UidBox").Text);
                 Assert.False(AddIn.Get<CheckBox>(again, "SavePasswordBox").Checked);
-                AddIn.Get<TextBox>(again, "PwdBox").Text = "kept";
+                // the session's password is shown again, so Ok keeps it
+                Assert.Equal("secret", AddIn.Get<TextBox>(again, "PwdBox").Text);
+                AddIn.Get<TextBox>(again, "UrlBox").Text = server.Url();
+                AddIn.Get<TextBox>(again, "UidBox").Text = "tester";
+                AddIn.Get<TextBox>(again, "PwdBox").Text = "pw";
                 AddIn.Get<CheckBox>(again, "SavePasswordBox").Checked = true;
                 AddIn.Click(again, "SaveButton_Click");
-                Assert.Equal("kept", Settings.Default.PELVEVEL_PWD);
+                // saved encrypted, and the connection reads it back
+                Assert.NotEqual("pw", Settings.Default.PELVEVEL_PWD);
+                addIn.TempPWD = null;
+                addIn.ConnectToPelvevel();
+                Assert.NotEmpty(AddIn.Ribbon.TemplateSelect.Items);
+                SettingsForm third = new SettingsForm();
+                third.Show();
+                Assert.Equal("pw", AddIn.Get<TextBox>(third, "PwdBox").Text);
+                Assert.True(AddIn.Get<CheckBox>(third, "SavePasswordBox").Checked);
             }
         }
 
@@ -123,7 +135,8 @@ namespace PelvevelTests
         [Fact]
         public void DownloadWritesEntitiesWithHeadersAndMultipleValues()
         {
-            using (TestServer server = new TestServer())
+            // a date value without an offset is shorter than 20 characters
+            using (TestServer server = new TestServer(TestServer.Data.Replace("10:00:00 EET", "10:00:00")))
             {
                 PelvevelExcelAddIn addIn = Connected(server);
                 DoWorkEventArgs e = new DoWorkEventArgs(null);
@@ -180,6 +193,14 @@ namespace PelvevelTests
                 AddIn.Click(form, "SaveButton_Click");
                 addIn.DownloadEntities(AddIn.Worker(false), new DoWorkEventArgs(null));
                 Assert.Equal(new object[] { 2000.0, 2002.0, null }, new[] { "B2", "B3", "B4" }.Select(AddIn.Value));
+
+                // the built filter applies to the whole saved EQL, its OR included
+                form = OpenDownloadOptions();
+                AddIn.Get<TextBox>(form, "EQLBox").Text = "$os$ IS NULL OR $os$ = 'Linux'";
+                AddIn.Get<TextBox>(form, "FilterCriteria1").Text = "web*";
+                AddIn.Click(form, "SaveButton_Click");
+                addIn.DownloadEntities(AddIn.Worker(false), new DoWorkEventArgs(null));
+                Assert.Equal(new object[] { 2000.0, null }, new[] { "B2", "B3" }.Select(AddIn.Value));
             }
         }
 
@@ -203,26 +224,25 @@ namespace PelvevelTests
             using (TestServer server = new TestServer())
             {
                 PelvevelExcelAddIn addIn = Connected(server);
-                AddIn.Sheet.SetValue(1, 1, "#Row#");
-                AddIn.Sheet.SetValue(2, 2, "a");
-                AddIn.Sheet.SetValue(3, 3, "4");
-                AddIn.Sheet.SetValue(4, 4, "b");
+                AddIn.Sheet.SetValue(1, 1, 42.0);
+                AddIn.Sheet.SetValue(1, 2, "a");
+                AddIn.Sheet.SetValue(2, 2, 4.0);
+                AddIn.Sheet.SetValue(3, 3, "b");
                 DownloadOptionsForm form = OpenDownloadOptions();
                 CheckOnly(form, "os", "cpu");
                 AddIn.Click(form, "SaveButton_Click");
 
+                // a sheet not prepared yet (a number in A1 is not "#Row#") is moved aside by one row and one column
                 addIn.DownloadHeaders();
-                // the old #Row# row and column were moved aside by one row and one column
-                Assert.Equal("#Row#", AddIn.Value("B2"));
+                Assert.Equal(new object[] { 42.0, "a", 4.0, "b" }, new[] { "B2", "C2", "C3", "D4" }.Select(AddIn.Value));
                 Assert.Equal(new object[] { "#Row#", "os", "cpu", null }, new[] { "A1", "B1", "C1", "D1" }.Select(AddIn.Value));
                 Assert.Equal("Name: CPU\nType: integer\nUnique: false", AddIn.Comment("C1"));
                 Assert.Equal(new object[] { 1.0, 2.0, 3.0, null }, new[] { "A2", "A3", "A4", "A5" }.Select(AddIn.Value));
 
-                // a number in A1 is not "#Row#": the headers are written over it
-                AddIn.Sheet.SetValue(1, 1, 42.0);
+                // a prepared sheet keeps its place: the headers are written over the old ones
                 AddIn.Sheet.SetValue(1, 2, null);
                 addIn.DownloadHeaders();
-                Assert.Equal(new object[] { "#Row#", "os", "cpu" }, new[] { "A1", "B1", "C1" }.Select(AddIn.Value));
+                Assert.Equal(new object[] { "#Row#", "os", "cpu", 42.0 }, new[] { "A1", "B1", "C1", "B2" }.Select(AddIn.Value));
                 Assert.DoesNotContain("Error", AddIn.Log);
             }
         }
@@ -239,7 +259,11 @@ namespace PelvevelTests
         {
             using (TestServer server = new TestServer())
             {
-                Connected(server);
+                PelvevelExcelAddIn addIn = AddIn.Reset(server);
+                // an address without a scheme, which the connection completes, starts with a digit
+                Settings.Default.PELVEVEL_URL = server.Url().Substring("http://".Length);
+                addIn.ConnectToPelvevel();
+                AddIn.Choose(AddIn.Ribbon.TemplateSelect, "Server");
                 UploadOptionsForm form = OpenUploadOptions();
                 AddIn.Get<ComboBox>(form, "CreateUpdateSelection").SelectedIndex = 1;
                 AddIn.Get<ComboBox>(form, "EmptyCellSelection").SelectedIndex = 0;

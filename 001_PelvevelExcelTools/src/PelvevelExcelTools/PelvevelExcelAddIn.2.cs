@@ -316,8 +316,8 @@ namespace PelvevelExcelTools
                     Regex urlRgx = new Regex("[^a-zA-Z0-9]");
                     // The environment URL is turned into an XML element name. Every
                     // non-alphanumeric character becomes '-', and the result is lower-cased, so
-                    // "Ab.c:1" becomes "ab-c-1".
-                    environmentUrl = urlRgx.Replace(environmentUrl, "-").ToLower();
+                    // "Ab.c:1" becomes "ab-c-1"; a leading digit is encoded.
+                    environmentUrl = System.Xml.XmlConvert.EncodeLocalName(urlRgx.Replace(environmentUrl, "-").ToLower());
 
                     var environmentBranch = settingsDocumentRoot.Element(environmentUrl);
                     if (environmentBranch != null)
@@ -435,9 +435,9 @@ namespace PelvevelExcelTools
                     }
                     else
                     {
-                        // The row is already in place - ensure that it is empty
+                        // The column is already in place - ensure that it is empty
                         sheet.Range["B1"].ClearComments();
-                        sheet.Range["B1"].ClearContents();
+                        sheet.Range["B:B"].ClearContents();
                         sheet.Range["B1"].Value = "#Upload Results#";
                         sheet.Range["B1"].AddComment("Information on upload results.");
                     }
@@ -562,9 +562,9 @@ namespace PelvevelExcelTools
                     WriteLog("Starting batch upload... Please wait!");
 
                     XDocument resultDoc = LocalPelvevelConnection.PelvevelUpdate(pelvevelEntitySet, destinationFolder, createEntities, updateEntities, cleanData, autoCreateAllTargets, autoCreateAttributes, removeValues, restrictFolders, null);
-                    // The batch summary expects an import report in the response. Each counter is
-                    // logged only when its element is present.
-                    var resultStatus = resultDoc.Root.Element("entity-import-report");
+                    // The batch summary reads the import report, or the whole response when it has
+                    // none. Each counter is logged only when its element is present.
+                    var resultStatus = resultDoc.Root.Element("entity-import-report") ?? resultDoc.Root;
                     this.WriteLog("Batch import ready.");
 
                     if (resultStatus.Element("entities-handled") != null)

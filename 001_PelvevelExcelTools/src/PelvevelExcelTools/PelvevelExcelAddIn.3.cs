@@ -23,9 +23,9 @@ namespace PelvevelExcelTools
                 Worksheet currentSheet = Application.ActiveWorkbook.ActiveSheet;
 
                 //
-                //Create header row
+                //Create header row; a sheet not prepared yet first gets a free row and column
                 //
-                if (Convert.ToString(currentSheet.Range["A1", System.Type.Missing].Value) == "#Row#")
+                if (Convert.ToString(currentSheet.Range["A1", System.Type.Missing].Value) != "#Row#")
                 {
                     currentSheet.Rows[1, System.Type.Missing].Insert();
                     currentSheet.Columns[1, System.Type.Missing].Insert();
@@ -47,7 +47,7 @@ namespace PelvevelExcelTools
                 PelvevelTemplate template = (PelvevelTemplate)Globals.Ribbons.PelvevelExcelRibbon.TemplateSelect.SelectedItem.Tag;
                 var PELVEVEL_URL = Settings.Default.PELVEVEL_URL;
                 Regex rgx = new Regex("[^a-zA-Z0-9]");
-                PELVEVEL_URL = rgx.Replace(PELVEVEL_URL, "-").ToLower();
+                PELVEVEL_URL = System.Xml.XmlConvert.EncodeLocalName(rgx.Replace(PELVEVEL_URL, "-").ToLower());
                 var includeColumns = new List<string>();
                 // With no stored filter, or none for this URL and template, includeColumns stays
                 // empty and every attribute gets a column.

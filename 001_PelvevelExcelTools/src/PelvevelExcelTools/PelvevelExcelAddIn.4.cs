@@ -33,7 +33,7 @@ namespace PelvevelExcelTools
                 PribeRia.Pelvevel.PelvevelTemplate pelvevelTemplate = (PribeRia.Pelvevel.PelvevelTemplate)Globals.Ribbons.PelvevelExcelRibbon.TemplateSelect.SelectedItem.Tag;
                 string writeAttributeAccessUrl = Properties.Settings.Default.PELVEVEL_URL;
                 System.Text.RegularExpressions.Regex rgx = new System.Text.RegularExpressions.Regex("[^a-zA-Z0-9]");
-                writeAttributeAccessUrl = rgx.Replace(writeAttributeAccessUrl, "-").ToLower();
+                writeAttributeAccessUrl = System.Xml.XmlConvert.EncodeLocalName(rgx.Replace(writeAttributeAccessUrl, "-").ToLower());
 
                 List<string> filterAttributes = new List<string>();
                 string filterEql = string.Empty;
@@ -159,10 +159,10 @@ namespace PelvevelExcelTools
                         }
                         // Only the "integer" type is left unquoted. Every other type, including a
                         // missing type, is wrapped in single quotes. Quotes inside the criteria
-                        // are not escaped.
+                        // are doubled.
                         if (FilterType1 != "integer")
                         {
-                            FilterCriteria1 = "'" + FilterCriteria1 + "'";
+                            FilterCriteria1 = "'" + FilterCriteria1.Replace("'", "''") + "'";
                         }
 
                         // Produces, for example, "$code$ = 'abc'" or "$num$ > 5".
@@ -197,7 +197,7 @@ namespace PelvevelExcelTools
                         }
                         if (FilterType2 != "integer")
                         {
-                            FilterCriteria2 = "'" + FilterCriteria2 + "'";
+                            FilterCriteria2 = "'" + FilterCriteria2.Replace("'", "''") + "'";
                         }
 
                         FilterString2 = "$" + FilterSelection2 + "$ " + FilterOperator2 + " " + FilterCriteria2;
@@ -233,8 +233,8 @@ namespace PelvevelExcelTools
                 if (!string.IsNullOrEmpty(filterEql) && !string.IsNullOrEmpty(FilterString))
                 {
                     // The saved free-form EQL is always combined with the built filter using AND,
-                    // and the built filter is put in parentheses so that its own OR binds first.
-                    filterEql = filterEql + " AND (" + FilterString + ")";
+                    // and both are put in parentheses so that their own ORs bind first.
+                    filterEql = "(" + filterEql + ") AND (" + FilterString + ")";
                 }
                 else if (string.IsNullOrEmpty(filterEql) && !string.IsNullOrEmpty(FilterString))
                 {
@@ -524,8 +524,8 @@ namespace PelvevelExcelTools
 
                                 // Data consistency testing: Cancel if the data has changed while the download was in progress.
 
-                                // Check if we have the entity in question in our download list, otherwise stop.
-                                if (!entityCountingDict.ContainsKey(entityId)) { break; }
+                                // Check if we have the entity in question in our download list, otherwise skip it.
+                                if (!entityCountingDict.ContainsKey(entityId)) { continue; }
                                 // The stored value is the sheet row number of the entity.
                                 int counterPos = entityCountingDict[entityId];
 
@@ -561,13 +561,11 @@ namespace PelvevelExcelTools
                                 {
                                     if (attributes[attribute].Datatype == "datetime" || attributes[attribute].Datatype == "date")
                                     {
-                                        // Assumes a value of at least 20 characters, with the date
-                                        // and time in the first 19 characters. For a value of 20
-                                        // characters, Substring(20) returns an empty string. A
-                                        // shorter value throws. The offset part is not written to
-                                        // the cell.
-                                        string datetimeOffset = value.Substring(20);
-                                        string datetimeValue = value.Substring(0, 19);
+                                        // The date and time are the first 19 characters at most;
+                                        // a shorter value, a date or a time without offset, is
+                                        // taken whole. The offset part is not written to the cell.
+                                        string datetimeOffset = value.Length > 20 ? value.Substring(20) : string.Empty;
+                                        string datetimeValue = value.Length > 19 ? value.Substring(0, 19) : value;
                                         entityMultipleCountCell.set_Value(Missing.Value, datetimeValue);
                                     }
                                     else if (attributes[attribute].Datatype == "float")

@@ -23,7 +23,7 @@ namespace PelvevelExcelTools
             try
             {
                 PelvevelTemplate masterTemplate = (PelvevelTemplate)Globals.Ribbons.PelvevelExcelRibbon.TemplateSelect.SelectedItem.Tag;
-                string url = new Regex("[^a-zA-Z0-9]").Replace(Properties.Settings.Default.PELVEVEL_URL, "-").ToLower();
+                string url = System.Xml.XmlConvert.EncodeLocalName(new Regex("[^a-zA-Z0-9]").Replace(Properties.Settings.Default.PELVEVEL_URL, "-").ToLower());
                 XElement linkSettings = null;
                 if (!string.IsNullOrEmpty(Properties.Settings.Default.PELVEVEL_LINKED_TEMPLATE_SETTINGS))
                 {

@@ -64,9 +64,9 @@ namespace PelvevelExcelTools
                 LocalPelvevelConnection = new PribeRia.Pelvevel.PelvevelConnection();
                 LocalPelvevelConnection.BaseUrl = Properties.Settings.Default.PELVEVEL_URL;
                 LocalPelvevelConnection.Uid = Properties.Settings.Default.PELVEVEL_UID;
-                if (!string.IsNullOrEmpty(Properties.Settings.Default.PELVEVEL_PWD))
+                if (!string.IsNullOrEmpty(Forms.SettingsForm.SavedPassword()))
                 {
-                    LocalPelvevelConnection.Pwd = Properties.Settings.Default.PELVEVEL_PWD;
+                    LocalPelvevelConnection.Pwd = Forms.SettingsForm.SavedPassword();
                 }
                 else
                 {
@@ -121,6 +121,8 @@ namespace PelvevelExcelTools
             XDocument folderXml = Globals.PelvevelExcelAddIn.LocalPelvevelConnection.PelvevelSearch(query);
             XElement root = folderXml.Root;
             Dictionary<string, RibbonDropDownItem> addedItems = new Dictionary<string, RibbonDropDownItem>();
+            // The last subfolder placed under each parent: the next one goes after it, keeping name order.
+            Dictionary<string, RibbonDropDownItem> lastChildItems = new Dictionary<string, RibbonDropDownItem>();
             foreach (XElement row in root.Elements("row"))
             {
                 string folderName = row.Elements().ElementAt(0).Value;
@@ -133,9 +135,10 @@ namespace PelvevelExcelTools
                 addedItems.Add(folderId, rddi);
                 if (!string.IsNullOrEmpty(folderParentId) && addedItems.ContainsKey(folderParentId))
                 {
-                    int index = Globals.Ribbons.PelvevelExcelRibbon.FolderSelect.Items.IndexOf(addedItems[folderParentId]);
+                    int index = Globals.Ribbons.PelvevelExcelRibbon.FolderSelect.Items.IndexOf(lastChildItems.ContainsKey(folderParentId) ? lastChildItems[folderParentId] : addedItems[folderParentId]);
                     rddi.Label = "   " + folderName;
                     Globals.Ribbons.PelvevelExcelRibbon.FolderSelect.Items.Insert(index + 1, rddi);
+                    lastChildItems[folderParentId] = rddi;
                 }
                 else
                 {

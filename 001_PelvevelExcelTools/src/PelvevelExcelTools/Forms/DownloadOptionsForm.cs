@@ -55,10 +55,10 @@ namespace PelvevelExcelTools.Forms
             var url = PelvevelExcelTools.Properties.Settings.Default.PELVEVEL_URL;
             // Every character other than an ASCII letter or digit becomes "-" and the result is
             // lowercased, so the server URL can be used as an XML element name. For example,
-            // "Srv:8080/A" becomes "srv-8080-a". The load code builds the same key, so both must
-            // change together.
+            // "Srv:8080/A" becomes "srv-8080-a"; a leading digit is encoded, as no name starts
+            // with one. The load code builds the same key, so both must change together.
             Regex rgx = new Regex("[^a-zA-Z0-9]");
-            url = rgx.Replace(url, "-").ToLower();
+            url = System.Xml.XmlConvert.EncodeLocalName(rgx.Replace(url, "-").ToLower());
 
             XElement urlElem = objectRoot.Element(url);
             if (urlElem == null)
@@ -230,7 +230,7 @@ namespace PelvevelExcelTools.Forms
                 // Get hostname for filter structure
                 var url = PelvevelExcelTools.Properties.Settings.Default.PELVEVEL_URL;
                 Regex rgx = new Regex("[^a-zA-Z0-9]");
-                url = rgx.Replace(url, "-").ToLower();
+                url = System.Xml.XmlConvert.EncodeLocalName(rgx.Replace(url, "-").ToLower());
 
                 XElement urlElem = objectRoot.Element(url);
 

@@ -42,7 +42,7 @@ namespace PelvevelExcelTools.Forms
 
                 string instense = Properties.Settings.Default.PELVEVEL_URL;
                 System.Text.RegularExpressions.Regex rgx = new System.Text.RegularExpressions.Regex("[^a-zA-Z0-9]");
-                instense = rgx.Replace(instense, "-").ToLower();
+                instense = System.Xml.XmlConvert.EncodeLocalName(rgx.Replace(instense, "-").ToLower());
 
                 XElement instenseSettings = root.Element(instense);
                 if (instenseSettings != null)
@@ -247,7 +247,7 @@ namespace PelvevelExcelTools.Forms
 
             string instense = Properties.Settings.Default.PELVEVEL_URL;
             System.Text.RegularExpressions.Regex rgx = new System.Text.RegularExpressions.Regex("[^a-zA-Z0-9]");
-            instense = rgx.Replace(instense, "-").ToLower();
+            instense = System.Xml.XmlConvert.EncodeLocalName(rgx.Replace(instense, "-").ToLower());
 
             XElement instenseSettings = root.Element(instense);
             if(instenseSettings == null)

@@ -1,4 +1,6 @@
 using System;
+using System.Security.Cryptography;
+using System.Text;
 using System.Windows.Forms;
 
 namespace PelvevelExcelTools.Forms
@@ -21,7 +23,8 @@ namespace PelvevelExcelTools.Forms
             Properties.Settings.Default.PELVEVEL_UID = UidBox.Text;
             if (SavePasswordBox.Checked)
             {
-                Properties.Settings.Default.PELVEVEL_PWD = PwdBox.Text;
+                // Saved encrypted for the current user, never as plain text.
+                Properties.Settings.Default.PELVEVEL_PWD = Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(PwdBox.Text), null, DataProtectionScope.CurrentUser));
             }
             else
             {
@@ -38,10 +41,27 @@ namespace PelvevelExcelTools.Forms
         {
             UrlBox.Text = Properties.Settings.Default.PELVEVEL_URL;
             UidBox.Text = Properties.Settings.Default.PELVEVEL_UID;
-            PwdBox.Text = Properties.Settings.Default.PELVEVEL_PWD;
+            PwdBox.Text = SavedPassword();
             if (!string.IsNullOrEmpty(PwdBox.Text))
             {
                 SavePasswordBox.Checked = true;
+            }
+            else
+            {
+                PwdBox.Text = Globals.PelvevelExcelAddIn.TempPWD;
+            }
+        }
+
+        /// <summary>The saved password decrypted; empty when none is saved or it cannot be decrypted.</summary>
+        public static string SavedPassword()
+        {
+            try
+            {
+                return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(Properties.Settings.Default.PELVEVEL_PWD), null, DataProtectionScope.CurrentUser));
+            }
+            catch (Exception)
+            {
+                return string.Empty;
             }
         }
 

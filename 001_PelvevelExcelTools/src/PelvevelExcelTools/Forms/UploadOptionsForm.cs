@@ -73,10 +73,11 @@ namespace PelvevelExcelTools.Forms
 
                 Regex regex = new Regex("[^a-zA-Z0-9]");
                 // Turns the server address into an XML element name, with each non-alphanumeric
-                // character becoming a dash. For example, "Srv 1.local" becomes "srv-1-local".
+                // character becoming a dash. For example, "Srv 1.local" becomes "srv-1-local", and
+                // a leading digit is encoded, as no element name starts with one.
                 // This is the same rule as in SaveButton_Click, and the two must match or saved
                 // settings are never found again.
-                catalog_url = regex.Replace(catalog_url, "-").ToLower();
+                catalog_url = System.Xml.XmlConvert.EncodeLocalName(regex.Replace(catalog_url, "-").ToLower());
 
                 var xcatalog = xroot.Element(catalog_url);
                 if (xcatalog != null)
@@ -141,7 +142,7 @@ namespace PelvevelExcelTools.Forms
             string catalog_url = Properties.Settings.Default.PELVEVEL_URL;
 
             Regex regex = new Regex("[^a-zA-Z0-9]");
-            catalog_url = regex.Replace(catalog_url, "-").ToLower();
+            catalog_url = System.Xml.XmlConvert.EncodeLocalName(regex.Replace(catalog_url, "-").ToLower());
 
             // Other servers and templates already in the document are kept. Only this server's
             // entry is found or added.
