@@ -88,10 +88,7 @@ namespace PribeRia
         /// <returns></returns>
         public static bool IsUtf8(string checkString)
         {
-            var buffer = new byte[checkString.Length * 2];
-
-            Buffer.BlockCopy(checkString.ToCharArray(), 0, buffer,
-                             0, buffer.Length);
+            var buffer = Encoding.UTF8.GetBytes(checkString);
             var ms = new MemoryStream(buffer);
 
             return IsUtf8(ms);

@@ -39,9 +39,15 @@ namespace PribeRia
             {
                 msgMail.CC.Add(cc);
             }
-            emailClient.Send(msgMail);
-
-            emailClient.Dispose();
+            try
+            {
+                emailClient.Send(msgMail);
+            }
+            finally
+            {
+                msgMail.Dispose();
+                emailClient.Dispose();
+            }
 
             return true;
 

@@ -43,6 +43,7 @@ namespace PelvevelTests
             Assert.Equal("aoa Creme", EncodingTools.RemoveDiacritics("äöå Crème"));
             Assert.Equal("'=1+1", EncodingTools.EscapeForExcel("=1+1"));
             Assert.True(EncodingTools.IsUtf8(Encoding.UTF8.GetBytes("ä"), 2));
+            Assert.True(EncodingTools.IsUtf8("ä"));
             Assert.False(EncodingTools.IsUtf8(new byte[] { 0xE4, 0x41 }, 2));
             Assert.Equal("ab", EncodingTools.CheckISOtoUTF8("a\r\nb", false));
             Assert.Equal("\u00e4", EncodingTools.UTFtoISO("\u00e4"));
@@ -168,6 +169,17 @@ namespace PelvevelTests
         {
             Assert.Equal(new DateTime(2014, 1, 1, 0, 0, 0), new PelvevelAttributeValue("2014-01-01 00:00:00 EET").GetValueAsDate());
             Assert.Equal(new DateTime(), new PelvevelAttributeValue("not a date").GetValueAsDate());
+            // the exact day-first format holds whatever order the thread's culture gives
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+            try
+            {
+                Assert.Equal(new DateTime(2014, 2, 1), new PelvevelAttributeValue("01.02.2014").GetValueAsDate());
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
             Assert.Equal("2014-01-01 00:00:00", ParseDateTime.TimeZoneToOffset("2014-01-01 00:00:00"));
         }
 

@@ -192,6 +192,10 @@ namespace PelvevelTests
                 OrderedDictionary ids = PelvevelLoader.GetEntityAndTemplateIds("(entity.name = 'Bob' OR entity.id > 2000) AND NOT entity.deleted = 1", connection);
                 Assert.Equal(new[] { "1001", "2001" }, ids.Keys.Cast<string>());
                 Assert.Equal("2", ids["2001"]);
+
+                // a unique value holding an apostrophe is found as written
+                connection.PelvevelUpdate(EntitySet(null, "hostname", "O'Neil-1"), "11", true, true, false, false, false, false, false, null);
+                Assert.NotNull(PelvevelLoader.GetEntityIDByUniqueAttribute(template.GetAttributeForCode("hostname"), "O'Neil-1", template, connection));
             }
         }
     }

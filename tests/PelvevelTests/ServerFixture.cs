@@ -47,9 +47,6 @@ namespace PelvevelTests
 
         public TestServer(string data = Data)
         {
-            // Under Mono a response that is never closed holds its connection even when its body was
-            // read or empty; PribeRia's GUI login leaves several open, so more than two are allowed.
-            ServicePointManager.DefaultConnectionLimit = 100;
             Server = new PelvevelServer.PelvevelServer(XDocument.Parse(data));
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();

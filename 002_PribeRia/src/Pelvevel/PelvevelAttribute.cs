@@ -205,7 +205,7 @@ namespace PribeRia.Pelvevel
                 // A value that also parses as an offset takes the offset's local clock time, not a
                 // converted one. For "2014-01-01 00:00:00 +02:00" the result is 2014-01-01
                 // 00:00:00 with Kind Unspecified.
-                if (DateTimeOffset.TryParse(value, out offsetResult))
+                if (DateTimeOffset.TryParseExact(value, formats, CultureInfo.InvariantCulture, DateTimeStyles.None, out offsetResult))
                     result = offsetResult.DateTime;
                 return result;
             }

@@ -272,7 +272,7 @@ namespace PribeRia.Pelvevel
             }
             catch (Exception ex)
             {
-                return XDocument.Parse("<error><description>" + ex.Message.ToString() + "</description></error>");
+                return new XDocument(new XElement("error", new XElement("description", ex.Message.ToString())));
             }
 
 
@@ -340,18 +340,11 @@ namespace PribeRia.Pelvevel
             request.Credentials = networkCredential;
             request.Timeout = 30 * 60000;
 
-            WebResponse webResponse = request.GetResponse();
-
-            Stream stream = webResponse.GetResponseStream();
-
-            byte[] fileBytes = ReadFully(stream);
-
-            stream.Close();
-            webResponse.Close();
-
-            stream.Dispose();
-
-            return fileBytes;
+            using (WebResponse webResponse = request.GetResponse())
+            using (Stream stream = webResponse.GetResponseStream())
+            {
+                return ReadFully(stream);
+            }
         }
 
         public XDocument UploadFile(IList<HttpPostedFile> FilesToUpload, string AttributeId, string EntityId)
@@ -512,7 +505,7 @@ namespace PribeRia.Pelvevel
             }
             catch (Exception ex)
             {
-                return XDocument.Parse("<error><description>" + ex.Message.ToString() + "</description></error>");
+                return new XDocument(new XElement("error", new XElement("description", ex.Message.ToString())));
             }
         }
 
@@ -545,10 +538,11 @@ namespace PribeRia.Pelvevel
                     testRequest.Headers["Cookie"] = _JSessionId;
                     try
                     {
-                        HttpWebResponse testResponse = (HttpWebResponse)testRequest.GetResponse();                        
-
-                        if (testResponse.ContentLength != -1)
-                            sessionValid = true;
+                        using (HttpWebResponse testResponse = (HttpWebResponse)testRequest.GetResponse())
+                        {
+                            if (testResponse.ContentLength != -1)
+                                sessionValid = true;
+                        }
                     }
                     catch (WebException webEx)
                     {
@@ -573,6 +567,7 @@ namespace PribeRia.Pelvevel
                 HttpWebResponse webResponse = (HttpWebResponse)request.GetResponse();
 
                 _JSessionId = webResponse.Headers["Set-Cookie"].Split(';')[0].Trim();
+                webResponse.Close();
 
                 string urlToCall = _GuiUrl + "js/bssMain.js.jsp";
                 Uri.TryCreate(urlToCall, UriKind.Absolute, out uri);
@@ -587,6 +582,7 @@ namespace PribeRia.Pelvevel
                 StreamReader webReader = new StreamReader(stream);
 
                 string newJsResult = webReader.ReadToEnd();
+                responseWeb.Close();
 
                 Regex regex = new Regex("name=\"csrf\" value=\"([^\"]+)\"");
                 Match match = regex.Match(newJsResult);
@@ -612,6 +608,7 @@ namespace PribeRia.Pelvevel
                 Stream streamCheck = webResponseCheck.GetResponseStream();
                 webReader = new StreamReader(streamCheck);
                 string result = webReader.ReadToEnd();
+                webResponseCheck.Close();
 
                 Regex regex2 = new Regex("name=\"kickoutSessionId\" value='([^']+)'");
                 Match match2 = regex2.Match(result);
@@ -622,7 +619,7 @@ namespace PribeRia.Pelvevel
 
                 if (!string.IsNullOrEmpty(kid))
                 {
-                    string postData = "csrf=" + _Csrf + "&nextAction=&kickoutSessionId=" + kid + "&userUID=" + _Uid;
+                    string postData = "csrf=" + _Csrf + "&nextAction=&kickoutSessionId=" + kid + "&userUID=" + HttpUtility.UrlEncode(_Uid);
 
                     byte[] byteArray = Encoding.ASCII.GetBytes(postData);
 
@@ -639,7 +636,7 @@ namespace PribeRia.Pelvevel
                         dataStream.Write(byteArray, 0, byteArray.Length);
                     }
 
-                    WebResponse responseLogin = webRequestLogin.GetResponse();
+                    webRequestLogin.GetResponse().Close();
                 }
 
                 urlToCall = _GuiUrl + "resources/user-preferences";
@@ -651,7 +648,7 @@ namespace PribeRia.Pelvevel
 
                 try
                 {
-                    HttpWebResponse check = (HttpWebResponse)checkWebRequest.GetResponse();
+                    checkWebRequest.GetResponse().Close();
                     sessionValid = true;
                 }
                 catch (WebException webEx)
@@ -662,7 +659,7 @@ namespace PribeRia.Pelvevel
 
                 if (!sessionValid)
                 {
-                    string postData2 = "NoNTLMAuth=true&language=&nextAction=&userUID=" + _Uid + "&userPassword=" + HttpUtility.UrlEncode(_Pwd) + "&csrf=" + _Csrf;
+                    string postData2 = "NoNTLMAuth=true&language=&nextAction=&userUID=" + HttpUtility.UrlEncode(_Uid) + "&userPassword=" + HttpUtility.UrlEncode(_Pwd) + "&csrf=" + _Csrf;
 
                     byte[] byteArray2 = Encoding.ASCII.GetBytes(postData2);
 
@@ -684,6 +681,7 @@ namespace PribeRia.Pelvevel
                     Stream stream3 = responseLogin.GetResponseStream();
                     webReader = new StreamReader(stream3);
                     string result3 = webReader.ReadToEnd();
+                    responseLogin.Close();
 
                     Regex regex3 = new Regex("name=\"kickoutSessionId\" value='([^']+)'");
                     Match match3 = regex3.Match(result3);
@@ -692,7 +690,7 @@ namespace PribeRia.Pelvevel
 
                     if (!string.IsNullOrEmpty(kid3))
                     {
-                        string postData91 = "csrf=" + _Csrf + "&nextAction=&kickoutSessionId=" + kid3 + "&userUID=" + _Uid;
+                        string postData91 = "csrf=" + _Csrf + "&nextAction=&kickoutSessionId=" + kid3 + "&userUID=" + HttpUtility.UrlEncode(_Uid);
 
                         byte[] byteArray91 = Encoding.ASCII.GetBytes(postData91);
 
@@ -709,7 +707,7 @@ namespace PribeRia.Pelvevel
                             dataStream.Write(byteArray91, 0, byteArray91.Length);
                         }
 
-                        WebResponse responseLogin91 = webRequestLogin91.GetResponse();
+                        webRequestLogin91.GetResponse().Close();
                     }
                 }
                 return true;
@@ -748,14 +746,16 @@ namespace PribeRia.Pelvevel
                     Uri.TryCreate(strUrl, UriKind.Absolute, out url);
                     HttpWebRequest testRequest = (HttpWebRequest)WebRequest.Create(url);
                     testRequest.PreAuthenticate = false;
-                    testRequest.AllowAutoRedirect = true;
+                    // a redirect (to the sign-in) is not followed: it means the session is not valid
+                    testRequest.AllowAutoRedirect = false;
                     testRequest.Headers["Cookie"] = _JSessionId + "; " + _Shibsession;
                     try
                     {
-                        HttpWebResponse testResponse = (HttpWebResponse)testRequest.GetResponse();
-                    
-                        if (testResponse.StatusCode == System.Net.HttpStatusCode.OK || testResponse.ContentLength != -1)
-                            sessionValid = true;
+                        using (HttpWebResponse testResponse = (HttpWebResponse)testRequest.GetResponse())
+                        {
+                            if ((int)testResponse.StatusCode < 300)
+                                sessionValid = true;
+                        }
                     }
                     catch (WebException webEx)
                     {
@@ -776,6 +776,7 @@ namespace PribeRia.Pelvevel
                 request.AllowAutoRedirect = false;
                 HttpWebResponse webResponse = (HttpWebResponse)request.GetResponse();
                 string URI2 = webResponse.GetResponseHeader("Location");
+                webResponse.Close();
                 string samlRequest = URI2.Split(new string[] { "SAMLRequest=" }, StringSplitOptions.None)[1];
                 samlRequest = samlRequest.Split(new string[] { "&RelayState=" }, StringSplitOptions.None)[0];
                 samlRequest = Uri.UnescapeDataString(samlRequest);
@@ -793,6 +794,7 @@ namespace PribeRia.Pelvevel
                 HttpWebResponse webResponse2 = (HttpWebResponse)webRequest2.GetResponse();
 
                 string cookie3 = webResponse2.Headers["Set-Cookie"];	
+                webResponse2.Close();
                 Regex regexIDM = new Regex("JSESSIONID=([^;]+);");
     	        Match matchIDM =  regexIDM.Match(cookie3);
                 _JSessionId = "JSESSIONID=" + matchIDM.Groups[1].ToString();
@@ -807,10 +809,10 @@ namespace PribeRia.Pelvevel
                 webRequest3.PreAuthenticate = false;
                 webRequest3.AllowAutoRedirect = false;
                 webRequest3.Headers["Cookie"] = _IDMsession + "; " + _JSessionId; 
-                HttpWebResponse webResponse3 = (HttpWebResponse)webRequest3.GetResponse();
+                webRequest3.GetResponse().Close();
 
                 // Now authenticate to idp
-                string postData = "j_username=" + _GuiUid + "&j_password=" + HttpUtility.UrlEncode(_GuiPwd);
+                string postData = "j_username=" + HttpUtility.UrlEncode(_GuiUid) + "&j_password=" + HttpUtility.UrlEncode(_GuiPwd);
 
                 byte[] byteArray = Encoding.ASCII.GetBytes(postData);
 
@@ -844,6 +846,7 @@ namespace PribeRia.Pelvevel
 
                 if (responseLogin.Headers["Location"] != null)
                     URI2 = responseLogin.GetResponseHeader("Location");
+                responseLogin.Close();
                 Uri.TryCreate(URI2, UriKind.Absolute, out uri);
 
                 // Get URL from the other login page
@@ -858,6 +861,7 @@ namespace PribeRia.Pelvevel
                 stream3 = responseLogin2.GetResponseStream();
                 StreamReader webReader = new StreamReader(stream3, Encoding.UTF8);
                 string result3 = webReader.ReadToEnd();
+                responseLogin2.Close();
 
                 result3 = HttpUtility.HtmlDecode(result3);
 
@@ -897,6 +901,7 @@ namespace PribeRia.Pelvevel
                 regexIDM = new Regex("_shibsession_([^;]+);");
     	        matchIDM =  regexIDM.Match(cookie5);
                 _Shibsession = "_shibsession_" + matchIDM.Groups[1].ToString();
+                responseReturn.Close();
 
                 // Get trusted ITSM session
                 Uri.TryCreate(_GuiUrl, UriKind.Absolute, out uri);
@@ -906,6 +911,7 @@ namespace PribeRia.Pelvevel
                 request2.Headers["Cookie"] = _Shibsession;
                 HttpWebResponse webResponse4 = (HttpWebResponse)request2.GetResponse();
                 _JSessionId = webResponse4.Headers["Set-Cookie"].Split(';')[0].Trim();
+                webResponse4.Close();
 
                 string urlToCall = _GuiUrl + "js/bssMain.js.jsp";
                 Uri.TryCreate(urlToCall, UriKind.Absolute, out uri);
@@ -918,6 +924,7 @@ namespace PribeRia.Pelvevel
                 Stream stream = responseWeb.GetResponseStream();
                 webReader = new StreamReader(stream);
                 string newJsResult = webReader.ReadToEnd();
+                responseWeb.Close();
 
                 Regex regex = new Regex("name=\"csrf\" value=\"([^\"]+)\"");
                 Match match = regex.Match(newJsResult);
@@ -944,6 +951,7 @@ namespace PribeRia.Pelvevel
                 stream3 = responseLogin.GetResponseStream();
                 StreamReader webReader2 = new StreamReader(stream3);
                 result3 = webReader2.ReadToEnd();
+                responseLogin.Close();
 
                 regex2 = new Regex("name=\"kickoutSessionId\" value='([^']+)'");
                 match2 = regex2.Match(result3);
@@ -954,7 +962,7 @@ namespace PribeRia.Pelvevel
                     Regex regex20 = new Regex("name=\"userUID\" value='([^']+)'");
                     Match match20 = regex20.Match(result3);
                     string uid2 = match20.Groups[1].ToString();
-                    string postData90 = "csrf=" + _Csrf + "&nextAction=&kickoutSessionId=" + kid + "&userUID=" + uid2;
+                    string postData90 = "csrf=" + _Csrf + "&nextAction=&kickoutSessionId=" + kid + "&userUID=" + HttpUtility.UrlEncode(uid2);
                     byte[] byteArray90 = Encoding.ASCII.GetBytes(postData90);
                     string urlLogin91 = _GuiUrl + "Login.do";
                     Uri.TryCreate(urlLogin91, UriKind.Absolute, out uri);
@@ -972,6 +980,7 @@ namespace PribeRia.Pelvevel
                     {
                         _JSessionId = ((HttpWebResponse)responseLogin91).Headers["Set-Cookie"].Split(';')[0].Trim();
                     }
+                    responseLogin91.Close();
 
                     Uri.TryCreate(urlToCall, UriKind.Absolute, out uri);
                     HttpWebRequest webRequest20 = (HttpWebRequest)WebRequest.Create(uri);
@@ -983,6 +992,7 @@ namespace PribeRia.Pelvevel
                     stream = responseWeb20.GetResponseStream();
                     webReader = new StreamReader(stream);
                     newJsResult = webReader.ReadToEnd();
+                    responseWeb20.Close();
 
                     regex = new Regex("name=\"csrf\" value=\"([^\"]+)\"");
                     match = regex.Match(newJsResult);
@@ -1005,8 +1015,11 @@ namespace PribeRia.Pelvevel
 
                 try
                 {
-                    HttpWebResponse check = (HttpWebResponse)checkWebRequest.GetResponse();
-                    sessionValid = true;
+                    using (HttpWebResponse check = (HttpWebResponse)checkWebRequest.GetResponse())
+                    {
+                        // a redirect (to the sign-in) raises no exception, and it is no valid session
+                        sessionValid = (int)check.StatusCode < 300;
+                    }
                 }
                 catch (WebException webEx)
                 {

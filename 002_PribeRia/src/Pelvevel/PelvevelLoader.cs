@@ -207,7 +207,7 @@ namespace PribeRia.Pelvevel {
             // Get attribute cocdes
             string Code = String.Empty;
             foreach (PelvevelAttribute attribute in template.TemplateAttributes.Values) {
-                if (Boolean.Parse(attribute.IsSelected) && publishedAttributes.Contains(attribute.Code)) {
+                if ((Boolean.Parse(attribute.IsSelected) || (loadAllDateAttributes && attribute.Datatype.StartsWith("date"))) && publishedAttributes.Contains(attribute.Code)) {
                     if (!string.IsNullOrEmpty(Code)) {
                         Code = Code + "," + attribute.Code;
                     } else {
@@ -519,7 +519,7 @@ namespace PribeRia.Pelvevel {
             }
 
             // search the query
-            XDocument idSearchDoc = connection.PelvevelSearch("select entity.id from entity where entity.template.id=" + template.Id + " and $" + attribute.Code + "$='" + value + "'" + additional);
+            XDocument idSearchDoc = connection.PelvevelSearch("select entity.id from entity where entity.template.id=" + template.Id + " and $" + attribute.Code + "$='" + value.Replace("'", "''") + "'" + additional);
 
             // does the query return an id?
             if (idSearchDoc.Root.Element("string") != null) {
@@ -621,7 +621,7 @@ namespace PribeRia.Pelvevel {
                     attribute.LoadedValues.Add(attributeValue);
 
                     // if the attribute is an idattribute, add to the list
-                    if (Boolean.Parse(attribute.IsUnique)) {
+                    if (Boolean.Parse(attribute.IsUnique) && !entity.IdAttributes.Contains(attribute)) {
                         entity.IdAttributes.Add(attribute);
                     }
                 }
@@ -708,7 +708,7 @@ namespace PribeRia.Pelvevel {
                 int counter = 1;
                 string emailWorshipStr = string.Empty;
                 foreach (PelvevelAttributeValue email in emails) {
-                    emailWorshipStr = emailWorshipStr + "\"" + email.Value + "\"";
+                    emailWorshipStr = emailWorshipStr + "\"" + System.Web.HttpUtility.JavaScriptStringEncode(email.Value) + "\"";
                     if (counter < emails.Count) {
                         emailWorshipStr += ",";
                     }
@@ -720,7 +720,7 @@ namespace PribeRia.Pelvevel {
 
 
                 // encode the payload
-                byte[] bytes = Encoding.ASCII.GetBytes(bodyPayload);
+                byte[] bytes = Encoding.UTF8.GetBytes(bodyPayload);
 
                 // http payload stuff
                 request.Method = "POST";
@@ -732,10 +732,10 @@ namespace PribeRia.Pelvevel {
 
                 try {
                     // read the response
-                    WebResponse response = request.GetResponse();
-                    Stream dataStream = response.GetResponseStream();
-                    StreamReader reader = new StreamReader(dataStream);
-                    responseString = reader.ReadToEnd();
+                    using (WebResponse response = request.GetResponse())
+                    using (StreamReader reader = new StreamReader(response.GetResponseStream())) {
+                        responseString = reader.ReadToEnd();
+                    }
                 } catch (WebException ex) {
                     string uid = connection.Uid;
                     if (!string.IsNullOrEmpty(connection.GuiUid)) {
