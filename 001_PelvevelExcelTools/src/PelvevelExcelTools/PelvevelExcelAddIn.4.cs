@@ -562,7 +562,7 @@ namespace PelvevelExcelTools
                                     if (attributes[attribute].Datatype == "datetime" || attributes[attribute].Datatype == "date")
                                     {
                                         // The date and time are the first 19 characters at most;
-                                        // a shorter value, a date or a time without offset, is
+                                        // a shorter value, a date or a date and time without an offset, is
                                         // taken whole. The offset part is not written to the cell.
                                         string datetimeOffset = value.Length > 20 ? value.Substring(20) : string.Empty;
                                         string datetimeValue = value.Length > 19 ? value.Substring(0, 19) : value;
