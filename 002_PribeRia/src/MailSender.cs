@@ -22,9 +22,6 @@ namespace PribeRia
             string host = "smtp.office365.com";
             Int32 port = 587;
             bool enableSSL = true;
- 
-            string subject1 = subject;
-            string body1 = mailMessage;
 
             SmtpClient emailClient = new SmtpClient(host);
             emailClient.DeliveryMethod = SmtpDeliveryMethod.Network;
@@ -33,7 +30,7 @@ namespace PribeRia
             emailClient.EnableSsl = enableSSL;
             emailClient.Port = port;
 
-            MailMessage msgMail = new MailMessage(sender, to, subject1, body1);
+            MailMessage msgMail = new MailMessage(sender, to, subject, mailMessage);
 
             if (cc != null)
             {

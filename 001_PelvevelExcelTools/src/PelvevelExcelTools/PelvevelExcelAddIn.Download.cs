@@ -26,8 +26,7 @@ namespace PelvevelExcelTools
                 if(bw.CancellationPending)
                 {
                     // Cancel the operation if the user has cancelled it.
-                    Exception ex = new Exception("CANCEL");
-                    throw ex;
+                    throw new Exception("CANCEL");
                 }
 
                 PribeRia.Pelvevel.PelvevelTemplate pelvevelTemplate = (PribeRia.Pelvevel.PelvevelTemplate)Globals.Ribbons.PelvevelExcelRibbon.TemplateSelect.SelectedItem.Tag;
@@ -115,8 +114,7 @@ namespace PelvevelExcelTools
                                 if(bw.CancellationPending)
                                 {
                                     // Cancel the operation if the user has cancelled it.
-                                    Exception ex = new Exception("CANCEL");
-                                    throw ex;
+                                    throw new Exception("CANCEL");
                                 }
 
                                 filterAttributes.Add(attribute.Value);
@@ -265,8 +263,7 @@ namespace PelvevelExcelTools
                             if (bw.CancellationPending)
                             {
                                 // Cancel the operation if the user has cancelled it.
-                                Exception ex = new Exception("CANCEL");
-                                throw ex;
+                                throw new Exception("CANCEL");
                             }
 
                             string guid = a.Element("class-attribute-id").Value;
@@ -425,8 +422,7 @@ namespace PelvevelExcelTools
                     if (bw.CancellationPending)
                     {
                         // Cancel the operation if the user has cancelled it.
-                        Exception ex = new Exception("CANCEL");
-                        throw ex;
+                        throw new Exception("CANCEL");
                     }
 
                     // EVALUATION WITH MAX ROWS
@@ -471,8 +467,7 @@ namespace PelvevelExcelTools
                         if (bw.CancellationPending)
                         {
                             // Cancel the operation if the user has cancelled it.
-                            Exception ex = new Exception("CANCEL");
-                            throw ex;
+                            throw new Exception("CANCEL");
                         }
 
                         // Continue only if defined in settings or if using hidden attribute codes.
@@ -513,8 +508,7 @@ namespace PelvevelExcelTools
                                 if (bw.CancellationPending)
                                 {
                                     // Cancel the operation if the user has cancelled it.
-                                    Exception ex = new Exception("CANCEL");
-                                    throw ex;
+                                    throw new Exception("CANCEL");
                                 }
 
                                 // Each row is expected to contain at least two child elements: the
@@ -624,8 +618,7 @@ namespace PelvevelExcelTools
                                 if (bw.CancellationPending)
                                 {
                                     // Cancel the operation if the user has cancelled it.
-                                    Exception ex = new Exception("CANCEL");
-                                    throw ex;
+                                    throw new Exception("CANCEL");
                                 }
 
                                 // Write Entity Attribute metadata to Excel

@@ -332,25 +332,25 @@ namespace PelvevelExcelTools
                                 // Codes: 0 = create and update, 1 = update only, 2 = create only,
                                 // 3 = update only with data cleaning. Any other value keeps the
                                 // defaults.
-                                if (createUpdateBranch.Value.ToString() == "0")
+                                if (createUpdateBranch.Value == "0")
                                 {
                                     createEntities = true;
                                     updateEntities = true;
                                     cleanData = false;
                                 }
-                                else if (createUpdateBranch.Value.ToString() == "1")
+                                else if (createUpdateBranch.Value == "1")
                                 {
                                     createEntities = false;
                                     updateEntities = true;
                                     cleanData = false;
                                 }
-                                else if (createUpdateBranch.Value.ToString() == "2")
+                                else if (createUpdateBranch.Value == "2")
                                 {
                                     createEntities = true;
                                     updateEntities = false;
                                     cleanData = false;
                                 }
-                                else if (createUpdateBranch.Value.ToString() == "3")
+                                else if (createUpdateBranch.Value == "3")
                                 {
                                     createEntities = false;
                                     updateEntities = true;
@@ -361,11 +361,11 @@ namespace PelvevelExcelTools
                             var restrictFolderBranch = templateBranch.Element("restrict-folder");
                             if (restrictFolderBranch != null)
                             {
-                                if (restrictFolderBranch.Value.ToString() == "0")
+                                if (restrictFolderBranch.Value == "0")
                                 {
                                     restrictFolders = false;
                                 }
-                                else if (restrictFolderBranch.Value.ToString() == "1")
+                                else if (restrictFolderBranch.Value == "1")
                                 {
                                     restrictFolders = true;
                                 }
@@ -376,11 +376,11 @@ namespace PelvevelExcelTools
                             {
                                 // The mapping is inverted here: "0" enables value removal and "1"
                                 // disables it.
-                                if (removeValuesBranch.Value.ToString() == "0")
+                                if (removeValuesBranch.Value == "0")
                                 {
                                     removeValues = true;
                                 }
-                                else if (removeValuesBranch.Value.ToString() == "1")
+                                else if (removeValuesBranch.Value == "1")
                                 {
                                     removeValues = false;
                                 }
@@ -391,22 +391,22 @@ namespace PelvevelExcelTools
                             {
                                 // Codes: 0 = create targets and attributes, 1 = targets only, 2 =
                                 // attributes only, 3 = neither.
-                                if (createTargetsBranch.Value.ToString() == "0")
+                                if (createTargetsBranch.Value == "0")
                                 {
                                     autoCreateAllTargets = true;
                                     autoCreateAttributes = true;
                                 }
-                                else if (createTargetsBranch.Value.ToString() == "1")
+                                else if (createTargetsBranch.Value == "1")
                                 {
                                     autoCreateAllTargets = true;
                                     autoCreateAttributes = false;
                                 }
-                                else if (createTargetsBranch.Value.ToString() == "2")
+                                else if (createTargetsBranch.Value == "2")
                                 {
                                     autoCreateAllTargets = false;
                                     autoCreateAttributes = true;
                                 }
-                                else if (createTargetsBranch.Value.ToString() == "3")
+                                else if (createTargetsBranch.Value == "3")
                                 {
                                     autoCreateAllTargets = false;
                                     autoCreateAttributes = false;
@@ -492,12 +492,12 @@ namespace PelvevelExcelTools
                             {
                                 // Updated is checked before created, so a response reporting both
                                 // is shown as Updated.
-                                if ((string)standardResponseBranch.Element("entities-updated").Value == "1")
+                                if (standardResponseBranch.Element("entities-updated").Value == "1")
                                 {
                                     // Uploaded data was Updated
                                     activecolumn.Value = "Updated";
                                 }
-                                else if ((string)standardResponseBranch.Element("entities-created").Value == "1")
+                                else if (standardResponseBranch.Element("entities-created").Value == "1")
                                 {
                                     // Uploaded data was Created
                                     activecolumn.Value = "Created";
@@ -590,13 +590,13 @@ namespace PelvevelExcelTools
                     var resultError = resultStatus.Element("error");
                     if (resultError != null)
                     {
-                        this.WriteLog("Error: " + (string)resultError.Element("code").Value + ": " + (string)resultError.Element("description").Value);
+                        this.WriteLog("Error: " + resultError.Element("code").Value + ": " + resultError.Element("description").Value);
                     }
 
                     var templateErrors = resultStatus.Element("template-errors");
                     if (templateErrors != null)
                     {
-                        this.WriteLog("Error: " + (string)templateErrors.Element("template-error").Value);
+                        this.WriteLog("Error: " + templateErrors.Element("template-error").Value);
                     }
 
                     var attrErrors = resultStatus.Element("attribute-errors");

@@ -272,7 +272,7 @@ namespace PribeRia.Pelvevel
             }
             catch (Exception ex)
             {
-                return new XDocument(new XElement("error", new XElement("description", ex.Message.ToString())));
+                return new XDocument(new XElement("error", new XElement("description", ex.Message)));
             }
 
 
@@ -505,7 +505,7 @@ namespace PribeRia.Pelvevel
             }
             catch (Exception ex)
             {
-                return new XDocument(new XElement("error", new XElement("description", ex.Message.ToString())));
+                return new XDocument(new XElement("error", new XElement("description", ex.Message)));
             }
         }
 
@@ -578,7 +578,6 @@ namespace PribeRia.Pelvevel
                 HttpWebResponse responseWeb = (HttpWebResponse)webRequest.GetResponse();
 
                 Stream stream = responseWeb.GetResponseStream();
-                stream = responseWeb.GetResponseStream();
                 StreamReader webReader = new StreamReader(stream);
 
                 string newJsResult = webReader.ReadToEnd();
@@ -592,8 +591,7 @@ namespace PribeRia.Pelvevel
 
                 if (string.IsNullOrEmpty(_Csrf))
                 {
-                    Exception newEx = new Exception("Cannot create trusted session");
-                    throw newEx;
+                    throw new Exception("Cannot create trusted session");
                 }
 
                 string urlCheck = _GuiUrl + "Start.do";
@@ -858,7 +856,6 @@ namespace PribeRia.Pelvevel
                 HttpWebResponse responseLogin2 = (HttpWebResponse)webRequestLogin2.GetResponse();
 
                 Stream stream3 = responseLogin2.GetResponseStream();
-                stream3 = responseLogin2.GetResponseStream();
                 StreamReader webReader = new StreamReader(stream3, Encoding.UTF8);
                 string result3 = webReader.ReadToEnd();
                 responseLogin2.Close();
@@ -932,8 +929,7 @@ namespace PribeRia.Pelvevel
 
                 if (string.IsNullOrEmpty(_Csrf))
                 {
-                    Exception newEx = new Exception("Cannot create trusted session");
-                    throw newEx;
+                    throw new Exception("Cannot create trusted session");
                 }
                
                 // Check if logged in on this server already
@@ -976,9 +972,9 @@ namespace PribeRia.Pelvevel
                         dataStream.Write(byteArray90, 0, byteArray90.Length);
                     }
                     WebResponse responseLogin91 = webRequestLogin91.GetResponse();
-                    if (((HttpWebResponse)responseLogin91).Headers["Set-Cookie"] != null)
+                    if (responseLogin91.Headers["Set-Cookie"] != null)
                     {
-                        _JSessionId = ((HttpWebResponse)responseLogin91).Headers["Set-Cookie"].Split(';')[0].Trim();
+                        _JSessionId = responseLogin91.Headers["Set-Cookie"].Split(';')[0].Trim();
                     }
                     responseLogin91.Close();
 
@@ -1001,8 +997,7 @@ namespace PribeRia.Pelvevel
                     
                     if (string.IsNullOrEmpty(_Csrf))
                     {
-                        Exception newEx = new Exception("Cannot create trusted session");
-                        throw newEx;
+                        throw new Exception("Cannot create trusted session");
                     }
                 }
 

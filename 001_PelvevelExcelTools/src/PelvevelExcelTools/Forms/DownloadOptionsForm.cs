@@ -149,7 +149,7 @@ namespace PelvevelExcelTools.Forms
             {
                 XElement attributeElement = new XElement("checked-attribute");
                 templateElem.Add(attributeElement);
-                attributeElement.Value = (attribute as PelvevelAttribute).Id;
+                attributeElement.Value = attribute.Id;
             }
 
             // Save limiting options
