@@ -30,9 +30,9 @@ namespace PelvevelExcelTools
                 }
 
                 PribeRia.Pelvevel.PelvevelTemplate pelvevelTemplate = (PribeRia.Pelvevel.PelvevelTemplate)Globals.Ribbons.PelvevelExcelRibbon.TemplateSelect.SelectedItem.Tag;
-                string writeAttributeAccessUrl = Properties.Settings.Default.PELVEVEL_URL;
+                string environmentUrl = Properties.Settings.Default.PELVEVEL_URL;
                 System.Text.RegularExpressions.Regex rgx = new System.Text.RegularExpressions.Regex("[^a-zA-Z0-9]");
-                writeAttributeAccessUrl = System.Xml.XmlConvert.EncodeLocalName(rgx.Replace(writeAttributeAccessUrl, "-").ToLower());
+                environmentUrl = System.Xml.XmlConvert.EncodeLocalName(rgx.Replace(environmentUrl, "-").ToLower());
 
                 List<string> filterAttributes = new List<string>();
                 string filterEql = string.Empty;
@@ -60,7 +60,7 @@ namespace PelvevelExcelTools
                     // limits 0, and all attributes selected.
                     XDocument localFiltersXml = XDocument.Parse(Properties.Settings.Default.PELVEVEL_TEMPLATE_FILTER);
                     var filtersXmlRoot = localFiltersXml.Root;
-                    var pelvevelConnectionFilter = filtersXmlRoot.Element(writeAttributeAccessUrl);
+                    var pelvevelConnectionFilter = filtersXmlRoot.Element(environmentUrl);
                     if (pelvevelConnectionFilter != null)
                     {
                         string templateId = "template" + pelvevelTemplate.Id;
@@ -251,10 +251,10 @@ namespace PelvevelExcelTools
                 string templateQueryStr = "select template from template where template.id = " + pelvevelTemplate.Id;
                 // Loads the template definition to map each attribute guid to its name, datatype,
                 // code and uniqueness.
-                XDocument pelvevelTemplateSearchResult1 = LocalPelvevelConnection.PelvevelSearch(templateQueryStr);
+                XDocument pelvevelTemplateSearchResult = LocalPelvevelConnection.PelvevelSearch(templateQueryStr);
 
                 // Get the available attributes (fields) for the selected template.
-                foreach (XElement t in pelvevelTemplateSearchResult1.Root.Elements("template"))
+                foreach (XElement t in pelvevelTemplateSearchResult.Root.Elements("template"))
                 {
                     foreach (var c in t.Elements("class"))
                     {
@@ -401,7 +401,7 @@ namespace PelvevelExcelTools
                 pelvevelEntitySearchString = pelvevelEntitySearchString + " ORDER BY entity.id";
 
                 // Get the individual entities.
-                XDocument pelvevelEntitySearchResult1 = LocalPelvevelConnection.PelvevelSearch(pelvevelEntitySearchString);
+                XDocument pelvevelEntitySearchResult = LocalPelvevelConnection.PelvevelSearch(pelvevelEntitySearchString);
 
                 // Expand the entity set with a counter.
                 int counter = (pelvevelDataRowStartPosition - 1);
@@ -417,7 +417,7 @@ namespace PelvevelExcelTools
                     WriteLog("Unregistered version: Maximum 10 rows downloaded!");
                 }
 
-                foreach (XElement entityElement in pelvevelEntitySearchResult1.Root.Elements("string"))
+                foreach (XElement entityElement in pelvevelEntitySearchResult.Root.Elements("string"))
                 {
                     if (bw.CancellationPending)
                     {
@@ -490,7 +490,7 @@ namespace PelvevelExcelTools
                             attributeQueryString = attributeQueryString + toAppend;
                             attributeQueryString = attributeQueryString + " ORDER BY entity.id";
 
-                            XDocument pelvevelAttributeSearchResult1 = LocalPelvevelConnection.PelvevelSearch(attributeQueryString);
+                            XDocument pelvevelAttributeSearchResult = LocalPelvevelConnection.PelvevelSearch(attributeQueryString);
                             string prevEntityId = null;
                             int entityMultiplierCounter = 1;
 
@@ -503,7 +503,7 @@ namespace PelvevelExcelTools
                             if (hasFilterAttributes)
                                 horizCorrection = 1;
 
-                            foreach (XElement xe in pelvevelAttributeSearchResult1.Root.Elements("row"))
+                            foreach (XElement xe in pelvevelAttributeSearchResult.Root.Elements("row"))
                             {
                                 if (bw.CancellationPending)
                                 {

@@ -45,9 +45,9 @@ namespace PelvevelExcelTools
 
                 // This throws if no template is selected, and the catch below logs it.
                 PelvevelTemplate template = (PelvevelTemplate)Globals.Ribbons.PelvevelExcelRibbon.TemplateSelect.SelectedItem.Tag;
-                var PELVEVEL_URL = Settings.Default.PELVEVEL_URL;
+                var environmentUrl = Settings.Default.PELVEVEL_URL;
                 Regex rgx = new Regex("[^a-zA-Z0-9]");
-                PELVEVEL_URL = System.Xml.XmlConvert.EncodeLocalName(rgx.Replace(PELVEVEL_URL, "-").ToLower());
+                environmentUrl = System.Xml.XmlConvert.EncodeLocalName(rgx.Replace(environmentUrl, "-").ToLower());
                 var includeColumns = new List<string>();
                 // With no stored filter, or none for this URL and template, includeColumns stays
                 // empty and every attribute gets a column.
@@ -56,7 +56,7 @@ namespace PelvevelExcelTools
                     var doc = XDocument.Parse(Settings.Default.PELVEVEL_TEMPLATE_FILTER);
                     var root = doc.Root;
                     // First, check sandbox.
-                    var sandbox = root.Element(PELVEVEL_URL);
+                    var sandbox = root.Element(environmentUrl);
                     if (sandbox != null)
                     {
                         var templateElemName = "template" + template.Id;

@@ -41,7 +41,7 @@ namespace PelvevelExcelTools
                 // codes.
                 var sheet = (Excel.Worksheet)Application.ActiveWorkbook.ActiveSheet;
                 var activerow = sheet.Range["A2"];
-                var upload_result_column = sheet.Range["B1"];
+                var headerCell = sheet.Range["B1"];
                 var activecolumn = sheet.Range["B2"];
 
                 string destinationFolder = Globals.Ribbons.PelvevelExcelRibbon.FolderSelect.SelectedItem.Tag.ToString();
@@ -56,29 +56,29 @@ namespace PelvevelExcelTools
                 // repeats, the first occurrence wins and only a warning is logged.
                 foreach (XElement node in queryResult.Root.Elements("template"))
                 {
-                    foreach (XElement snode in node.Elements("class"))
+                    foreach (XElement classNode in node.Elements("class"))
                     {
-                        foreach (XElement sssnode in snode.Elements("attribute"))
+                        foreach (XElement attributeNode in classNode.Elements("attribute"))
                         {
                             if (bw.CancellationPending)
                             {
                                 throw new Exception("CANCEL");
                             }
 
-                            string id = sssnode.Element("class-attribute-id").Value;
-                            string datatype = sssnode.Element("datatype").Value;
-                            string name = sssnode.Element("name").Value;
-                            string isUnique = sssnode.Element("unique").Value;
+                            string id = attributeNode.Element("class-attribute-id").Value;
+                            string datatype = attributeNode.Element("datatype").Value;
+                            string name = attributeNode.Element("name").Value;
+                            string isUnique = attributeNode.Element("unique").Value;
                             string code = "#no_code#";
-                            if (sssnode.Element("code") != null)
+                            if (attributeNode.Element("code") != null)
                             {
-                                code = sssnode.Element("code").Value;
+                                code = attributeNode.Element("code").Value;
                                 if (!attributeList.ContainsKey(code))
                                 {
                                     PelvevelAttribute tempAttr = new PelvevelAttribute(id, name, datatype, code, isUnique);
-                                    if (sssnode.Element("handler") != null)
+                                    if (attributeNode.Element("handler") != null)
                                     {
-                                        tempAttr.AttributeHandler = sssnode.Element("handler").Value;
+                                        tempAttr.AttributeHandler = attributeNode.Element("handler").Value;
                                     }
 
                                     attributeList.Add(code, tempAttr);
@@ -110,7 +110,7 @@ namespace PelvevelExcelTools
                 // instead of opening a new one. It is reset for each new entity.
                 XElement pelvevelAttribute = null;
                 XElement valueElement = null;
-                string asd = null;
+                string currentAttributeCode = null;
                 int uploadedRowCount = 0;
                 bool loopData = true;
                 // Counts consecutive rows whose column A is empty. Post-increment means the loop
@@ -140,7 +140,7 @@ namespace PelvevelExcelTools
 
                     // The row ends when the header cell runs out or column A is empty. An empty
                     // column A row therefore contributes nothing and is simply stepped over.
-                    if (upload_result_column.Value == null || activerow.Value == null || string.IsNullOrEmpty(activerow.Value.ToString()))
+                    if (headerCell.Value == null || activerow.Value == null || string.IsNullOrEmpty(activerow.Value.ToString()))
                     {
                         // End of the row: mark the entity with its Excel row
                         if (activerow.Value != null && !string.IsNullOrEmpty(activerow.Value.ToString()))
@@ -156,7 +156,7 @@ namespace PelvevelExcelTools
                         activecolumn = sheet.Range["B" + activerow.Row];
                         // The header pointer is reset to B1 so the next row is read against the
                         // same header layout.
-                        upload_result_column = sheet.Range["B1"];
+                        headerCell = sheet.Range["B1"];
 
                         // New entity if next row is not empty
                         if (activerow.Value != null && !string.IsNullOrEmpty(activerow.Value.ToString()))
@@ -171,12 +171,12 @@ namespace PelvevelExcelTools
                             pelvevelTemplate.SetAttributeValue("id", template.Id);
                             pelvevelEntity.Add(pelvevelTemplate);
 
-                            asd = null;
+                            currentAttributeCode = null;
                         }
                     }
                     else
                     {
-                        string currentText = upload_result_column.Value.ToString();
+                        string currentText = headerCell.Value.ToString();
                         // Header cells wrapped in '#' are skipped, for example a '#Upload
                         // Results#' column, except '#Entity#', which carries the entity id.
                         if (currentText.StartsWith("#") && currentText.EndsWith("#") && currentText != "#Entity#")
@@ -187,13 +187,13 @@ namespace PelvevelExcelTools
                         {
                             // The '#Entity#' column never becomes an attribute element; it only
                             // sets the entity's id attribute.
-                            if (asd != currentText && currentText != "#Entity#")
+                            if (currentAttributeCode != currentText && currentText != "#Entity#")
                             {
                                 pelvevelAttribute = new XElement("attribute");
                                 pelvevelAttribute.SetAttributeValue("code", currentText);
                                 pelvevelEntity.Add(pelvevelAttribute);
 
-                                asd = currentText;
+                                currentAttributeCode = currentText;
                             }
 
                             // "#Entity#" column holds the entity id
@@ -288,7 +288,7 @@ namespace PelvevelExcelTools
 
                         // Go offset 0,1
                         activecolumn = activecolumn.get_Offset(0, 1);
-                        upload_result_column = upload_result_column.get_Offset(0, 1);
+                        headerCell = headerCell.get_Offset(0, 1);
                     }
                 }
 

@@ -80,9 +80,9 @@ namespace PribeRia.Pelvevel {
             }
 
             // Formulate the base E-query
-            int godHatesThisFix;
+            int templateNumber;
             // Search by template id or code
-            bool templateIsNumberId = int.TryParse(template.Id, out godHatesThisFix);
+            bool templateIsNumberId = int.TryParse(template.Id, out templateNumber);
             string eqlQuery = "select entity.id, entity.name from entity where " + searchRestriction + " entity.template.code = '" + template.Id + "'" + addEQL + " order by entity.id ASC";
             if (templateIsNumberId) {
                 eqlQuery = "select entity.id, entity.name from entity where " + searchRestriction + " entity.template.id = " + template.Id + addEQL + " order by entity.id ASC";
@@ -366,9 +366,9 @@ namespace PribeRia.Pelvevel {
             PelvevelTemplate template = null;
 
             // Get template id by simple query
-            int godHatesThisFix;
+            int templateNumber;
             // Search by template id or code
-            bool templateIsNumberId = int.TryParse(templateId, out godHatesThisFix);
+            bool templateIsNumberId = int.TryParse(templateId, out templateNumber);
             string eqlQuery = "select template from template where template.code = '" + templateId + "'";
             if (templateIsNumberId) {
                 eqlQuery = "select template from template where template.id = " + templateId;
@@ -680,8 +680,8 @@ namespace PribeRia.Pelvevel {
 
                 // build the target url of the mail resource
                 Uri targetUri = null;
-                string waitForTheDestinatorOBow = connection.GuiUrl + "resources/mail/" + entityId + "/" + attributeId;
-                Uri.TryCreate(waitForTheDestinatorOBow, UriKind.Absolute, out targetUri);
+                string mailUrl = connection.GuiUrl + "resources/mail/" + entityId + "/" + attributeId;
+                Uri.TryCreate(mailUrl, UriKind.Absolute, out targetUri);
 
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(targetUri);
 
@@ -706,17 +706,17 @@ namespace PribeRia.Pelvevel {
 
                 // prepare the email string
                 int counter = 1;
-                string emailWorshipStr = string.Empty;
+                string emailList = string.Empty;
                 foreach (PelvevelAttributeValue email in emails) {
-                    emailWorshipStr = emailWorshipStr + "\"" + System.Web.HttpUtility.JavaScriptStringEncode(email.Value) + "\"";
+                    emailList = emailList + "\"" + System.Web.HttpUtility.JavaScriptStringEncode(email.Value) + "\"";
                     if (counter < emails.Count) {
-                        emailWorshipStr += ",";
+                        emailList += ",";
                     }
                     counter++;
                 }
 
                 // wrap the emails in a json array
-                string bodyPayload = "[" + emailWorshipStr + "]";
+                string bodyPayload = "[" + emailList + "]";
 
 
                 // encode the payload
@@ -741,7 +741,7 @@ namespace PribeRia.Pelvevel {
                     if (!string.IsNullOrEmpty(connection.GuiUid)) {
                         uid = connection.GuiUid;
                     }
-                    responseString = "[{\"from\":[{\"name\":\"Pelvevel GW\",\"address\":\"ERROR: User " + uid + " unable to load email\"}],\"to\":[{\"name\":\"\",\"address\":\"N/A\"}],\"subject\":\"N/A\",\"body\":\"" + ex.Message + " (" + waitForTheDestinatorOBow + "). Connection established: " + initialized.ToString() + "\"}]";
+                    responseString = "[{\"from\":[{\"name\":\"Pelvevel GW\",\"address\":\"ERROR: User " + uid + " unable to load email\"}],\"to\":[{\"name\":\"\",\"address\":\"N/A\"}],\"subject\":\"N/A\",\"body\":\"" + ex.Message + " (" + mailUrl + "). Connection established: " + initialized.ToString() + "\"}]";
                 }
 
             } catch (Exception ex) {

@@ -37,18 +37,18 @@ namespace PelvevelExcelTools.Forms
 
             if (!string.IsNullOrEmpty(Properties.Settings.Default.PELVEVEL_LINKED_TEMPLATE_SETTINGS))
             {
-                XDocument newDataToSave = XDocument.Parse(Properties.Settings.Default.PELVEVEL_LINKED_TEMPLATE_SETTINGS);
-                XElement root = newDataToSave.Root;
+                XDocument savedSettings = XDocument.Parse(Properties.Settings.Default.PELVEVEL_LINKED_TEMPLATE_SETTINGS);
+                XElement root = savedSettings.Root;
 
-                string instense = Properties.Settings.Default.PELVEVEL_URL;
+                string instance = Properties.Settings.Default.PELVEVEL_URL;
                 System.Text.RegularExpressions.Regex rgx = new System.Text.RegularExpressions.Regex("[^a-zA-Z0-9]");
-                instense = System.Xml.XmlConvert.EncodeLocalName(rgx.Replace(instense, "-").ToLower());
+                instance = System.Xml.XmlConvert.EncodeLocalName(rgx.Replace(instance, "-").ToLower());
 
-                XElement instenseSettings = root.Element(instense);
-                if (instenseSettings != null)
+                XElement instanceSettings = root.Element(instance);
+                if (instanceSettings != null)
                 {
                     string templateBoxKey = "template" + masterTemplate.Id;
-                    XElement inputElement = instenseSettings.Element(templateBoxKey);
+                    XElement inputElement = instanceSettings.Element(templateBoxKey);
                     if (inputElement != null)
                     {
                         XElement inputTargetTemplate = inputElement.Element("target-template");
@@ -245,22 +245,22 @@ namespace PelvevelExcelTools.Forms
 
             XElement root = newDataToSave.Root;
 
-            string instense = Properties.Settings.Default.PELVEVEL_URL;
+            string instance = Properties.Settings.Default.PELVEVEL_URL;
             System.Text.RegularExpressions.Regex rgx = new System.Text.RegularExpressions.Regex("[^a-zA-Z0-9]");
-            instense = System.Xml.XmlConvert.EncodeLocalName(rgx.Replace(instense, "-").ToLower());
+            instance = System.Xml.XmlConvert.EncodeLocalName(rgx.Replace(instance, "-").ToLower());
 
-            XElement instenseSettings = root.Element(instense);
-            if(instenseSettings == null)
+            XElement instanceSettings = root.Element(instance);
+            if(instanceSettings == null)
             {
-                instenseSettings = new XElement(instense);
-                root.Add(instenseSettings);
+                instanceSettings = new XElement(instance);
+                root.Add(instanceSettings);
             }
             string templateBoxKey = "template" + (Globals.Ribbons.PelvevelExcelRibbon.TemplateSelect.SelectedItem.Tag as PelvevelTemplate).Id;
-            XElement inputElement = instenseSettings.Element(templateBoxKey);
+            XElement inputElement = instanceSettings.Element(templateBoxKey);
             if (inputElement == null)
             {
                 inputElement = new XElement(templateBoxKey);
-                instenseSettings.Add(inputElement);
+                instanceSettings.Add(inputElement);
             }
             // RemoveAll clears the old children so the entry holds exactly one of each setting
             // after saving, never duplicates.

@@ -96,9 +96,9 @@ namespace PelvevelExcelTools.Forms
                         if (xfolder != null)
                             RestrictUpdatesSelection.SelectedIndex = Int32.Parse(xfolder.Value);
 
-                        var xemptules = xtemplate.Element("remove-values");
-                        if (xemptules != null)
-                            EmptyCellSelection.SelectedIndex = Int32.Parse(xemptules.Value);
+                        var xremovevalues = xtemplate.Element("remove-values");
+                        if (xremovevalues != null)
+                            EmptyCellSelection.SelectedIndex = Int32.Parse(xremovevalues.Value);
 
                         var xcreatenewtarget = xtemplate.Element("create-targets");
                         if (xcreatenewtarget != null)
