@@ -172,8 +172,8 @@ namespace PribeRia.Pelvevel.Web
                         {
                             // password must always be using secure cookie!
                             HttpCookie cookiePassword = request.Cookies["PELVEVEL_PWD"];
-                            HttpCookie cookinePasswordSecure = CookieSecure.Decode(cookiePassword);
-                            password = cookinePasswordSecure.Values["PELVEVEL_PWD"];
+                            HttpCookie cookiePasswordSecure = CookieSecure.Decode(cookiePassword);
+                            password = cookiePasswordSecure.Values["PELVEVEL_PWD"];
 
                             HttpCookie cookieConnection = request.Cookies["PELVEVEL_CONNECTION"];
                             username = cookieConnection.Values["PELVEVEL_UID"];
