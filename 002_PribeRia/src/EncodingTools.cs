@@ -82,13 +82,13 @@ namespace PribeRia
 
 
         /// <summary>
-        /// Returns true if a string is UTF-8 encoded; otherwise false
+        /// Returns true if a string's bytes in the default code page are UTF-8 encoded; otherwise false
         /// </summary>
         /// <param name="checkString">String to test</param>
         /// <returns></returns>
         public static bool IsUtf8(string checkString)
         {
-            var buffer = Encoding.UTF8.GetBytes(checkString);
+            var buffer = Encoding.Default.GetBytes(checkString);
             var ms = new MemoryStream(buffer);
 
             return IsUtf8(ms);
