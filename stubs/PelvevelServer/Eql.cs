@@ -25,6 +25,10 @@ namespace PelvevelServer
         public Eql(PelvevelData data, string query)
         {
             this.data = data;
+            if (query.Contains('\uFFFD'))
+            {
+                throw new EqlException("Query is not UTF-8 encoded");
+            }
             int end = 0;
             foreach (Match m in Regex.Matches(query, @"\G\s*('(?:[^']|'')*'|\$[^$]*\$|-?\d+(?:\.\d+)?|[A-Za-z_#][\w.#]*|<=|>=|!=|<>|[=<>(),*])"))
             {
